@@ -71,6 +71,7 @@ namespace InterfaceShared
             this.Style.MdiChild.IconVerticalAlignment = System.Windows.Forms.VisualStyles.VerticalAlignment.Center;
             this.Style.TitleBar.TextHorizontalAlignment = System.Windows.Forms.HorizontalAlignment.Center;
             this.ThemeName = ""; 
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormTemplate_FormClosing);
             this.ResumeLayout(false);
         }
     }

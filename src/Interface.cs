@@ -717,7 +717,7 @@ namespace InterfaceShared
             nud.Minimum = (decimal)nct.MinimumValue;
             nud.Maximum = (decimal)nct.MaximumValue;
             nud.DecimalPlaces = nct.DecimalPlaces;
-            if (nct.SpinDecimalIncrement == 0)
+            if (nct.SpinDecimalIncrement != 0)
                 nud.Increment = (decimal)nct.SpinDecimalIncrement;
             else
                 nud.Increment = (decimal)nct.SpinIntegerIncrement;
@@ -2335,11 +2335,11 @@ namespace InterfaceShared
                 stSheetName = stSheetName.Replace("grf_", "rep_");
 
                 var sv = fpSpread.Sheets[stSheetName];              
-                var formulaPointDic = sv.getFormulaCell();
-                var cellTypeDic = sv.getCellType();
 
                 if (sv != null)
                 {
+                    var formulaPointDic = sv.getFormulaCell();
+                    var cellTypeDic = sv.getCellType();
                     // Formulas are cleared on the clone, and the original sheet gets its cell text
                     // assigned. Both steps use maps taken before cloning.
                     var svClone = sv.Clone(); //to avoid export interface issue
