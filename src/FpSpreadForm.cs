@@ -76,10 +76,10 @@ namespace InterfaceShared
                                 // The stream is rewound because Save leaves it at the end, and
                                 // UpdateEntry reads from the current position.
                                 stream.Seek(0L, SeekOrigin.Begin);
-                                file.UpdateEntry(this._zipFileEntry, stream);
-                                // The password is set before Save so that the rewritten entries
-                                // are encrypted with it.
+                                // The password is set before UpdateEntry so that the rewritten
+                                // entry is encrypted with it.
                                 file.Password = this._passCode;
+                                file.UpdateEntry(this._zipFileEntry, stream);
                                 file.Save();
                                 flag = true;
                             }

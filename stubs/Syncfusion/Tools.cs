@@ -39,12 +39,6 @@ namespace Syncfusion.Windows.Forms.Tools
         {
         }
 
-        protected override void OnLeave(EventArgs e)
-        {
-            Clamp();
-            base.OnLeave(e);
-        }
-
         protected override void OnLostFocus(EventArgs e)
         {
             Clamp();
@@ -85,12 +79,6 @@ namespace Syncfusion.Windows.Forms.Tools
                 return v;
             }
             set { Text = Math.Max(MinValue, Math.Min(MaxValue, value)).ToString(CultureInfo.InvariantCulture); }
-        }
-
-        protected override void OnLeave(EventArgs e)
-        {
-            Clamp();
-            base.OnLeave(e);
         }
 
         protected override void OnLostFocus(EventArgs e)
