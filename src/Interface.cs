@@ -1457,7 +1457,7 @@ namespace InterfaceShared
             }
             else
             {
-                for (int i = 0; i < ctr.Controls.Count; i++)
+                for (int i = ctr.Controls.Count - 1; i >= 0; i--)
                 {
                     RemoveControls(ctr.Controls[i]);
                 }

@@ -33,7 +33,7 @@ namespace InterfaceShared.Tests
             return control;
         }
 
-        private static DateTime D(int year, int month, int day)
+        private static DateTime Date(int year, int month, int day)
         {
             return new DateTime(year, month, day);
         }
@@ -70,22 +70,22 @@ namespace InterfaceShared.Tests
             OnShownForm(form =>
             {
                 var range = Add(form, new DateRangeControl());
-                range.sfDateStart.Value = D(2026, 3, 15);
-                range.sfDateEnd.Value = D(2026, 4, 30);
+                range.sfDateStart.Value = Date(2026, 3, 15);
+                range.sfDateEnd.Value = Date(2026, 4, 30);
                 var senders = new List<object>();
                 range.dateValueChanged += (sender, e) => senders.Add(sender);
 
                 range.SetLimit("Month");
-                Assert.Equal(D(2026, 4, 14), range.sfDateEnd.Value);
+                Assert.Equal(Date(2026, 4, 14), range.sfDateEnd.Value);
 
-                range.sfDateEnd.Value = D(2026, 4, 30);
-                Assert.Equal(D(2026, 4, 1), range.sfDateStart.Value);
+                range.sfDateEnd.Value = Date(2026, 4, 30);
+                Assert.Equal(Date(2026, 4, 1), range.sfDateStart.Value);
 
-                range.sfDateStart.Value = D(2026, 12, 20);
-                Assert.Equal(D(2026, 12, 20), range.sfDateEnd.Value);
+                range.sfDateStart.Value = Date(2026, 12, 20);
+                Assert.Equal(Date(2026, 12, 20), range.sfDateEnd.Value);
 
-                range.sfDateEnd.Value = D(2027, 1, 31);
-                Assert.Equal(D(2027, 1, 1), range.sfDateStart.Value);
+                range.sfDateEnd.Value = Date(2027, 1, 31);
+                Assert.Equal(Date(2027, 1, 1), range.sfDateStart.Value);
 
                 object start = range.sfDateStart, end = range.sfDateEnd;
                 Assert.Equal(new[] { end, start, end, end, start, start, end }, senders);
@@ -97,26 +97,26 @@ namespace InterfaceShared.Tests
         {
             OnShownForm(form =>
             {
-                var range = Range(form, D(2027, 1, 31), D(2027, 3, 31));
-                Assert.Equal(D(2027, 2, 28), range.sfDateEnd.Value);
+                var range = Range(form, Date(2027, 1, 31), Date(2027, 3, 31));
+                Assert.Equal(Date(2027, 2, 28), range.sfDateEnd.Value);
 
-                range = Range(form, D(2027, 3, 1), D(2027, 4, 15));
-                Assert.Equal(D(2027, 3, 31), range.sfDateEnd.Value);
-                Assert.Equal(D(2027, 3, 1), range.sfDateStart.Value);
-                range.sfDateEnd.Value = D(2027, 4, 20);
-                Assert.Equal(D(2027, 3, 21), range.sfDateStart.Value);
+                range = Range(form, Date(2027, 3, 1), Date(2027, 4, 15));
+                Assert.Equal(Date(2027, 3, 31), range.sfDateEnd.Value);
+                Assert.Equal(Date(2027, 3, 1), range.sfDateStart.Value);
+                range.sfDateEnd.Value = Date(2027, 4, 20);
+                Assert.Equal(Date(2027, 3, 21), range.sfDateStart.Value);
 
-                range = Range(form, D(2027, 2, 15), D(2027, 3, 14));
-                range.sfDateEnd.Value = D(2027, 3, 30);
-                Assert.Equal(D(2027, 2, 28), range.sfDateStart.Value);
+                range = Range(form, Date(2027, 2, 15), Date(2027, 3, 14));
+                range.sfDateEnd.Value = Date(2027, 3, 30);
+                Assert.Equal(Date(2027, 2, 28), range.sfDateStart.Value);
 
-                range = Range(form, D(2026, 12, 15), D(2027, 1, 31));
-                Assert.Equal(D(2027, 1, 14), range.sfDateEnd.Value);
-                Assert.Equal(D(2026, 12, 15), range.sfDateStart.Value);
+                range = Range(form, Date(2026, 12, 15), Date(2027, 1, 31));
+                Assert.Equal(Date(2027, 1, 14), range.sfDateEnd.Value);
+                Assert.Equal(Date(2026, 12, 15), range.sfDateStart.Value);
 
-                range.sfDateEnd.Value = D(2027, 1, 20);
-                Assert.Equal(D(2026, 12, 21), range.sfDateStart.Value);
-                Assert.Equal(D(2027, 1, 20), range.sfDateEnd.Value);
+                range.sfDateEnd.Value = Date(2027, 1, 20);
+                Assert.Equal(Date(2026, 12, 21), range.sfDateStart.Value);
+                Assert.Equal(Date(2027, 1, 20), range.sfDateEnd.Value);
             });
         }
 
@@ -129,22 +129,22 @@ namespace InterfaceShared.Tests
                 int clicks = 0;
                 selection.sfCalendarCellClick += (sender, e) => clicks++;
                 selection.ReloadSelection(true);
-                Pick(selection, D(2026, 3, 15));
-                Assert.Equal(D(2026, 3, 15), selection.Value);
+                Pick(selection, Date(2026, 3, 15));
+                Assert.Equal(Date(2026, 3, 15), selection.Value);
                 Assert.Equal("03/2026", selection.comboBox.Text);
 
                 selection.ReloadSelection(false);
                 selection.Format = "dd/MM/yyyy";
-                Pick(selection, D(2026, 4, 20));
-                Assert.Equal(D(2026, 4, 20), selection.Value);
+                Pick(selection, Date(2026, 4, 20));
+                Assert.Equal(Date(2026, 4, 20), selection.Value);
                 Assert.Equal("20/04/2026", selection.comboBox.Text);
                 Assert.Equal(2, clicks);
 
                 selection.comboBox.SelectedIndex = 0;
                 Assert.Null(selection.Value);
 
-                selection.Reload(D(2026, 5, 7));
-                Assert.Equal(D(2026, 5, 7), selection.Value);
+                selection.Reload(Date(2026, 5, 7));
+                Assert.Equal(Date(2026, 5, 7), selection.Value);
                 Assert.Equal("2026-05-07", selection.comboBox.Text);
 
                 selection.Reload();
@@ -164,17 +164,17 @@ namespace InterfaceShared.Tests
                 Assert.True(selection.sfCalendar.Visible);
 
                 selection.ReloadSelection(false, false);
-                Pick(selection, D(2026, 6, 9));
+                Pick(selection, Date(2026, 6, 9));
                 Assert.False(selection.sfCalendar.Visible);
-                Assert.Equal(new[] { D(2026, 6, 9).ToString() }, Items(selection.comboBox));
+                Assert.Equal(new[] { Date(2026, 6, 9).ToString() }, Items(selection.comboBox));
                 DropDown(selection);
                 Assert.True(selection.sfCalendar.Visible);
                 selection.Reload();
                 Assert.Null(selection.Value);
 
                 selection.ReloadSelection(false, true);
-                Pick(selection, D(2026, 6, 10));
-                Assert.Equal(new[] { "Please Select", D(2026, 6, 10).ToString() }, Items(selection.comboBox));
+                Pick(selection, Date(2026, 6, 10));
+                Assert.Equal(new[] { "Please Select", Date(2026, 6, 10).ToString() }, Items(selection.comboBox));
                 DropDown(selection);
                 Assert.False(selection.sfCalendar.Visible);
             });
