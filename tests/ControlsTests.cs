@@ -213,7 +213,7 @@ namespace InterfaceShared.Tests
 
         private class PaintedGroupBox : GroupBoxEx
         {
-            public Bitmap Paint()
+            public Bitmap PaintToBitmap()
             {
                 var bitmap = new Bitmap(Width, Height);
                 using (var g = Graphics.FromImage(bitmap))
@@ -247,7 +247,7 @@ namespace InterfaceShared.Tests
                     BorderColor = Color.Red,
                     TextColor = Color.Blue
                 });
-                using (var bitmap = box.Paint())
+                using (var bitmap = box.PaintToBitmap())
                 {
                     int red = Color.Red.ToArgb();
                     Assert.Equal(red, bitmap.GetPixel(0, 40).ToArgb());
@@ -257,7 +257,7 @@ namespace InterfaceShared.Tests
                 }
 
                 box.Enabled = false;
-                using (var bitmap = box.Paint())
+                using (var bitmap = box.PaintToBitmap())
                 {
                     Assert.True(CaptionHas(bitmap, SystemColors.GrayText));
                     Assert.False(CaptionHas(bitmap, Color.Blue));
