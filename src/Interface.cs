@@ -1182,7 +1182,7 @@ namespace InterfaceShared
                             var dateTimePicker = ctr as DateTimePicker;
                             // Only DateTime values set the date. An empty string clears it. Any
                             // other non-empty value leaves the control unchanged.
-                            if (value.GetType() == typeof(DateTime?) || value is DateTime)
+                            if (value?.GetType() == typeof(DateTime?) || value is DateTime)
                             {
                                 DateTime dt = (DateTime)value;
                                 dateTimePicker.Value = dt;
@@ -1207,7 +1207,7 @@ namespace InterfaceShared
                         else if(ctr is DateSelectionControl)
                         {
                             var dtSel = ctr as DateSelectionControl;
-                            if (value.GetType() == typeof(DateTime?) || value is DateTime)
+                            if (value?.GetType() == typeof(DateTime?) || value is DateTime)
                             {
                                 DateTime dt = (DateTime)value;
                                 dtSel.Reload(dt);
@@ -1603,7 +1603,7 @@ namespace InterfaceShared
                         InitializeControl(childCtr as Control, dicTagValueCell);
                     }
                 }
-                else if (ctr.GetType() == typeof(ToolStripEx))
+                if (ctr.GetType() == typeof(ToolStripEx))
                 {
                     List<Control> ctrList = GetControlList(ctr as ToolStripEx);
                     foreach (Control c in ctrList)
@@ -2203,9 +2203,9 @@ namespace InterfaceShared
                 comboBox.ValueMember = "Value";
             }
 
-            var selectedData = InterfaceHelper.InterfaceHelper.GetSelectedItem(comboBox);
+            var selectedData = comboBox.Items.Cast<CBData>().FirstOrDefault(data => CBData.AreEqual(priorSelectedData, data));
 
-            if (CBData.AreEqual(priorSelectedData, selectedData))
+            if (selectedData != null)
             {
                 int index = comboBox.Items.IndexOf(selectedData);
                 if (index != -1)
@@ -2249,11 +2249,11 @@ namespace InterfaceShared
                 comboBox.ValueMember = "Value";
             }
 
-            var selectedData = InterfaceHelper.InterfaceHelper.GetSelectedItem(comboBox);
+            var selectedData = comboBox.Items.Cast<CBData>().FirstOrDefault(data => CBData.AreEqual(priorSelectedData, data));
 
-            if (CBData.AreEqual(priorSelectedData, selectedData))
+            if (selectedData != null)
             {
-                int index = comboBox.Items.IndexOf(priorSelectedData);
+                int index = comboBox.Items.IndexOf(selectedData);
                 if (index != -1)
                     comboBox.SelectedIndex = index;
             }
@@ -2463,7 +2463,7 @@ namespace InterfaceShared
                 if (int.TryParse(dataList[0].Value, out int intLang))
                     selectedIndex = (LanguageEnum)intLang;
             }
-            cb.SelectedIndex = (int)selectedIndex;
+            cb.SelectedIndex = dataList.FindIndex(data => data.Value == ((int)selectedIndex).ToString());
 
 
         }

@@ -89,6 +89,10 @@ namespace InterfaceShared.Tests
 
                 object start = range.sfDateStart, end = range.sfDateEnd;
                 Assert.Equal(new[] { end, start, end, end, start, start, end }, senders);
+
+                // Moving the end forward to follow the start leaves no floor behind.
+                range.sfDateStart.Value = Date(2026, 3, 1);
+                Assert.Equal(Date(2026, 3, 31), range.sfDateEnd.Value);
             });
         }
 
@@ -117,6 +121,11 @@ namespace InterfaceShared.Tests
                 range.sfDateEnd.Value = Date(2027, 1, 20);
                 Assert.Equal(Date(2026, 12, 21), range.sfDateStart.Value);
                 Assert.Equal(Date(2027, 1, 20), range.sfDateEnd.Value);
+
+                // Moving the start back to follow the end leaves no ceiling behind.
+                range.sfDateEnd.Value = Date(2026, 12, 1);
+                range.sfDateStart.Value = Date(2026, 12, 10);
+                Assert.Equal(Date(2026, 12, 10), range.sfDateStart.Value);
             });
         }
 
@@ -200,7 +209,7 @@ namespace InterfaceShared.Tests
                 Assert.Equal(1800, pages.GetValue());
 
                 box.Focus();
-                box.Text = "2500";
+                box.Text = "2,500";
                 other.Focus();
                 Application.DoEvents();
                 Assert.Equal(2000, pages.GetValue());

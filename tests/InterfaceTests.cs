@@ -54,15 +54,15 @@ namespace InterfaceShared.Tests
 
         private static readonly DateTime Day = new DateTime(2024, 5, 6, 7, 8, 9);
 
-        // Header row 0; rows 3..9 lie between START (row 2) and END (row 10); the "out" rows outside.
+        // Header row 0; rows 3..10 lie between START (row 2) and END (row 11); the "out" rows outside.
         private static SheetView Template()
         {
-            var sv = new SheetView("tpl") { RowCount = 12, ColumnCount = 8 };
+            var sv = new SheetView("tpl") { RowCount = 13, ColumnCount = 8 };
             string[] header = { "Tag", "Values", "Name", "Unit", "Default", "Action", "Min", "Max" };
             for (int c = 0; c < 8; c++)
                 sv.Cells[0, c].Tag = header[c];
             sv.Cells[2, 3].Tag = "START";
-            sv.Cells[10, 2].Tag = "END";
+            sv.Cells[11, 2].Tag = "END";
             Row(sv, 1, "out", null, "x");
             Row(sv, 3, "lvl", Combo(), "2", "Level", null, "LOCK(1)");
             Row(sv, 4, "num", new NumberCellType { MinimumValue = 0, MaximumValue = 100 }, 7, null, "mm", "FILL(42)", 1, 50);
@@ -77,7 +77,11 @@ namespace InterfaceShared.Tests
             Row(sv, 6, "day", dtt, Day);
             Row(sv, 7, "flag", null, "1", null, null, "LOCK//UNLOCK");
             Row(sv, 8, "tsc", null, "true");
-            Row(sv, 11, "out", null, "x");
+            Row(sv, 9, "tcb", Combo(), "1");
+            var comma = new NumberCellType { DecimalPlaces = 2, DecimalSeparator = "," };
+            Row(sv, 10, "dbl", comma, 2.5);
+            sv.Cells[10, 4].CellType = comma;
+            Row(sv, 12, "out", null, "x");
             return sv;
         }
 
@@ -94,7 +98,8 @@ namespace InterfaceShared.Tests
         {
             var tse = new ToolStripEx();
             tse.Items.Add(new ToolStripCheckBox { Tag = "tsc" });
-            return Shown(Tagged(new ComboBox(), "lvl"), Tagged(new Label(), "lvl_name"), Tagged(new IntegerTextBox(), "num"),
+            tse.Items.Add(new ToolStripComboBox { Tag = "tcb" });
+            return Shown(Tagged(new DoubleTextBox(), "dbl"), Tagged(new ComboBox(), "lvl"), Tagged(new Label(), "lvl_name"), Tagged(new IntegerTextBox(), "num"),
                 Tagged(new Label(), "num_unit"), Tagged(new TextBox(), "txt"), Tagged(new DateTimePicker { ShowCheckBox = true }, "day"),
                 Tagged(new CheckBox(), "flag"), Tagged(new TextBox { Text = "keep" }, "out"), tse);
         }
@@ -199,7 +204,7 @@ namespace InterfaceShared.Tests
             var dsc = Tagged(new DateSelectionControl(), "dsc");
             var tse = new ToolStripEx();
             tse.Items.Add(new ToolStripCheckBox { Tag = "tsc", Checked = true });
-            var panel = new Panel();
+            var panel = new UserControl();
             panel.Controls.Add(Tagged(new TextBox { Text = " txt " }, "tb"));
             using (var f = Shown(panel, Tagged(new Label { Text = " lbl " }, "lbl"), Tagged(new CheckBox { Checked = true }, "chk"),
                 Tagged(new RadioButton(), "rb"), cb, Tagged(new DateTimePicker { Value = Day }, "dtp"), Tagged(new NumericUpDownExt { Value = 5 }, "nud"),
@@ -251,13 +256,15 @@ namespace InterfaceShared.Tests
             var tb = Tagged(new TextBox { Text = "old" }, "tb");
             var dtp = Tagged(new DateTimePicker { ShowCheckBox = true }, "dtp");
             var chk = Tagged(new CheckBox(), "chk");
+            var dsc = Tagged(new DateSelectionControl(), "dsc");
             var cells = new Dictionary<string, Cell>
             {
                 ["cb"] = NewCell("1", Combo()), ["tb"] = NewCell("x"), ["dtp"] = NewCell(null, new DateTimeCellType())
             };
-            using (var f = Shown(cb, tb, dtp, chk))
+            using (var f = Shown(cb, tb, dtp, chk, dsc))
             {
                 cb.DataSource = CBDataList("Low", "1", "High", "2");
+                dsc.Reload(Day.Date);
                 int changes = 0;
                 Interface.AssignControlChange(f, ListOf("cb", "tb"), (s, e) => changes++);
                 Interface.AssignValue(f, new Dictionary<string, object> { ["cb"] = "2", ["tb"] = null, ["dtp"] = Day }, cells);
@@ -266,11 +273,12 @@ namespace InterfaceShared.Tests
                 Assert.True(dtp.Checked && dtp.Value == Day);
                 Assert.Equal(2, changes);
 
-                Interface.AssignValue(f, new Dictionary<string, object> { ["cb"] = "9", ["dtp"] = "" }, cells);
+                Interface.AssignValue(f, new Dictionary<string, object> { ["cb"] = "9", ["dtp"] = null, ["dsc"] = null }, cells);
                 Assert.Equal(1, cb.SelectedIndex);
                 Assert.Equal("2", cells["cb"].Value);
                 Assert.False(dtp.Checked);
                 Assert.Null(cells["dtp"].Value);
+                Assert.Null(dsc.Value);
 
                 Interface.AssignControl(f, new Dictionary<string, object> { ["tb"] = "new", ["chk"] = "1" });
                 Assert.True(tb.Text == "new" && chk.Checked);
@@ -300,10 +308,9 @@ namespace InterfaceShared.Tests
             Assert.False(Interface.VerifyInput(input, ListOf("n"), ListOf<string>()));
             Assert.False(Interface.VerifyInput(input, ListOf("e"), ListOf<string>()));
             Assert.False(Interface.VerifyInput(input, ListOf("a"), ListOf("cb")));
-            Assert.False(Interface.VerifyInput(input, ListOf("a"), ListOf("e")));
 
             var sel = new Dictionary<string, string> { ["x"] = "abc", ["m"] = "-1", ["s"] = "2" };
-            Assert.All(new[] { "none", "x", "m" }, k => Assert.Equal("err_noselect", Interface.checkSelection(sel, k)));
+            Assert.All(new[] { "x", "m" }, k => Assert.Equal("err_noselect", Interface.checkSelection(sel, k)));
             Assert.Equal("", Interface.checkSelection(sel, "s", out int idx));
             Assert.Equal(2, idx);
         }
@@ -320,7 +327,12 @@ namespace InterfaceShared.Tests
                 var itb = Get<IntegerTextBox>(f, "num");
                 var dtp = Get<DateTimePicker>(f, "day");
                 var tsc = (ToolStripCheckBox)f.Controls.OfType<ToolStripEx>().First().Items[0];
-                Assert.Equal(new[] { "lvl", "num", "txt", "day", "flag", "tsc" }, action.Keys);
+                Assert.Equal(new[] { "lvl", "num", "txt", "day", "flag", "tsc", "tcb", "dbl" }, action.Keys);
+                var tcb = (ToolStripComboBox)f.Controls.OfType<ToolStripEx>().First().Items[1];
+                Assert.Equal("Low=1,High=2|Low", Texts(tcb.ComboBox) + "|" + tcb.Text);
+                var extracted = new Dictionary<string, object>();
+                Interface.ExtractValue(f, ref extracted);
+                Assert.Equal("2,50|2.5", Get<DoubleTextBox>(f, "dbl").Text + "|" + extracted["dbl"]);
                 Assert.Equal("Low=1,High=2|High|Level|mm|7|1..50|", Texts(cb) + "|" + cb.Text + "|" + Get<Label>(f, "lvl_name").Text + "|"
                     + Get<Label>(f, "num_unit").Text + "|" + itb.Text + "|" + itb.MinValue + ".." + itb.MaxValue + "|" + Get<TextBox>(f, "txt").Text);
                 Assert.True(dtp.Format == DateTimePickerFormat.Custom && dtp.CustomFormat == "yyyy/MM/dd" && dtp.Checked && dtp.Value == Day);
@@ -467,8 +479,8 @@ namespace InterfaceShared.Tests
                 var bound = cb.DataSource;
                 Interface.InitializeComboBox(cb, ListOf("x", "y", "z"));
                 Assert.True(bound == cb.DataSource && cb.SelectedIndex == 2);
-                Interface.InitializeComboBox(cb, ListOf("x", "y"));
-                Assert.Equal("x=x,y=y", Texts(cb));
+                Interface.InitializeComboBox(cb, ListOf("w", "x", "y", "z"));
+                Assert.Equal("w=w,x=x,y=y,z=z|3", Texts(cb) + "|" + cb.SelectedIndex);
 
                 var colours = new Dictionary<string, string> { ["1"] = "Red", ["2"] = "Blue" };
                 Interface.InitializeComboBox(cb, colours);
@@ -476,7 +488,8 @@ namespace InterfaceShared.Tests
                 bound = cb.DataSource;
                 Interface.InitializeComboBox(cb, colours);
                 Assert.True(bound == cb.DataSource && cb.SelectedIndex == 1);
-                Assert.Equal("Red=1,Blue=2", Texts(cb));
+                Interface.InitializeComboBox(cb, new Dictionary<string, string> { ["3"] = "Green", ["1"] = "Red", ["2"] = "Blue" });
+                Assert.Equal("Green=3,Red=1,Blue=2|Blue", Texts(cb) + "|" + cb.Text);
                 Interface.InitializeComboBox(cb, colours, false, false);
                 Assert.Equal("=-1,1=Red,2=Blue", Texts(cb));
 

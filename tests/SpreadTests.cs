@@ -146,6 +146,7 @@ namespace InterfaceShared.Tests
             Assert.Equal("edited", (string)json["Sheet1"][1][2]);
             Assert.Matches(@"^Samplebak_bak\d{14}\.bak$", Path.GetFileName(Directory.GetFiles(backup).Single()));
             Assert.Null(Interface.ShowSpreadDialogZipEntry("Missing.xml", zip, "pw"));
+            Assert.Null(Interface.ShowSpreadDialogZipEntry("Sample.xml", zip, "wrong"));
         }
 
         [Fact]
@@ -232,7 +233,7 @@ namespace InterfaceShared.Tests
                 form.Show();
                 string Listed() => string.Join(",", cb.Items.Cast<CBData>().Select(d => d.Display));
                 var english = new SchemeData { { SchemeData.Language, new List<string> { "English" } } };
-                var both = new SchemeData { { SchemeData.Language, new List<string> { "English", "Chinese" } } };
+                var chinese = new SchemeData { { SchemeData.Language, new List<string> { "Chinese" } } };
 
                 Interface.InitializeLanguageCB(english, "superAdmin", cb, LanguageEnum.UnDefine);
                 Assert.Equal("English,Chinese", Listed());
@@ -243,8 +244,8 @@ namespace InterfaceShared.Tests
                 Interface.InitializeLanguageCB(null, null, cb, LanguageEnum.UnDefine);
                 Assert.Equal("English", Listed());
                 Assert.Equal(0, cb.SelectedIndex);
-                Interface.InitializeLanguageCB(both, null, cb, LanguageEnum.Chinese);
-                Assert.Equal(1, cb.SelectedIndex);
+                Interface.InitializeLanguageCB(chinese, null, cb, LanguageEnum.Chinese);
+                Assert.Equal("Chinese|0", Listed() + "|" + cb.SelectedIndex);
             }
         }
 

@@ -123,11 +123,9 @@ namespace InterfaceShared.Controls
             DateTime start = sfDateStart.Value.Value;
             DateTime end = sfDateEnd.Value.Value;
 
-            // Keeps start no later than end by moving the other picker, and fences it with
-            // MinDateTime.
+            // Keeps start no later than end by moving the other picker.
             if (start > end)
             {
-                sfDateEnd.MinDateTime =  start;
                 sfDateEnd.Value = start;
             }
 
@@ -148,7 +146,6 @@ namespace InterfaceShared.Controls
 
             if (start > end)
             {
-                sfDateStart.MaxDateTime = end;
                 sfDateStart.Value = end;
             }
 

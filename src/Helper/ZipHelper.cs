@@ -16,10 +16,20 @@ namespace Helper
                 return zip[entryName];
         }
 
+        /// <summary>
+        /// The entry decrypted into a stream at position 0, or null when the password is wrong.
+        /// </summary>
         public static Stream GetContentStream(ZipFile zip, string entryName, string password)
         {
             var ms = new MemoryStream();
-            zip[entryName].ExtractWithPassword(ms, password);
+            try
+            {
+                zip[entryName].ExtractWithPassword(ms, password);
+            }
+            catch (BadPasswordException)
+            {
+                return null;
+            }
             ms.Position = 0;
             return ms;
         }

@@ -17,8 +17,8 @@ namespace InterfaceHelper
 
         /// <summary>
         /// Tag → value of the tagged text boxes (Text), combo boxes (selected Value), check boxes
-        /// and radio buttons ("1"/"0") and date pickers (Value) under ctr. UserControls inside are
-        /// skipped with their children: their values are read by the callers.
+        /// and radio buttons ("1"/"0") and date pickers (Value) under ctr, inside UserControls too;
+        /// the UserControls' own values are read by the callers.
         /// </summary>
         public static void ExtractValueBase(Control ctr, ref Dictionary<string, object> dic)
         {
@@ -39,10 +39,7 @@ namespace InterfaceHelper
                     dic[tag] = dtp.Value;
             }
             foreach (Control child in ctr.Controls)
-            {
-                if (!(child is UserControl))
-                    ExtractValueBase(child, ref dic);
-            }
+                ExtractValueBase(child, ref dic);
         }
 
         /// <summary>

@@ -18,14 +18,15 @@ namespace Syncfusion.Windows.Forms.Tools
         public IntegerTextBoxThemeStyle ThemeStyle { get; } = new IntegerTextBoxThemeStyle();
 
         /// <summary>
-        /// Text read as a number (0 when unreadable); a set value is first held within MinValue..MaxValue.
+        /// Text read as a number, thousands separators allowed (0 when unreadable); a set value is
+        /// first held within MinValue..MaxValue.
         /// </summary>
         public long IntegerValue
         {
             get
             {
                 long v;
-                long.TryParse(Text, out v);
+                TryRead(out v);
                 return v;
             }
             set { Text = Math.Max(MinValue, Math.Min(MaxValue, value)).ToString(); }
@@ -45,10 +46,15 @@ namespace Syncfusion.Windows.Forms.Tools
             base.OnLostFocus(e);
         }
 
+        private bool TryRead(out long v)
+        {
+            return long.TryParse(Text, NumberStyles.Integer | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out v);
+        }
+
         private void Clamp()
         {
             long v;
-            if (long.TryParse(Text, out v) && (v < MinValue || v > MaxValue))
+            if (TryRead(out v) && (v < MinValue || v > MaxValue))
                 IntegerValue = v;
         }
     }
@@ -67,8 +73,8 @@ namespace Syncfusion.Windows.Forms.Tools
         public string NumberDecimalSeparator { get; set; } = ".";
 
         /// <summary>
-        /// Text read with the invariant culture (0 when unreadable); a set value is first held within
-        /// MinValue..MaxValue.
+        /// Text read and written with NumberDecimalSeparator as the decimal point (0 when unreadable); a
+        /// set value is first held within MinValue..MaxValue.
         /// </summary>
         public double DoubleValue
         {
@@ -78,7 +84,7 @@ namespace Syncfusion.Windows.Forms.Tools
                 TryRead(out v);
                 return v;
             }
-            set { Text = Math.Max(MinValue, Math.Min(MaxValue, value)).ToString(CultureInfo.InvariantCulture); }
+            set { Text = Math.Max(MinValue, Math.Min(MaxValue, value)).ToString(Format); }
         }
 
         protected override void OnLostFocus(EventArgs e)
@@ -87,9 +93,14 @@ namespace Syncfusion.Windows.Forms.Tools
             base.OnLostFocus(e);
         }
 
+        private NumberFormatInfo Format
+        {
+            get { return new NumberFormatInfo { NumberDecimalSeparator = NumberDecimalSeparator }; }
+        }
+
         private bool TryRead(out double v)
         {
-            return double.TryParse(Text, NumberStyles.Float, CultureInfo.InvariantCulture, out v);
+            return double.TryParse(Text, NumberStyles.Float, Format, out v);
         }
 
         private void Clamp()
