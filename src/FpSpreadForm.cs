@@ -56,7 +56,7 @@ namespace InterfaceShared
         /// <summary>
         /// Archive mode applies when a zip entry was set by reloadZipEntry. Otherwise the sheet
         /// goes to the plain path set by reloadFilePath. Any exception is logged and reported as
-        /// err_filesaved.
+        /// err_filesaved, and so is a save that writes nothing.
         /// </summary>
         private void SaveChanges()
         {
@@ -146,7 +146,7 @@ namespace InterfaceShared
                                         string item = list2[i];
                                         if (item.Contains("bak_bak"))
                                         {
-                                            if (item.Split(new string[] { "bak_bak" }, StringSplitOptions.RemoveEmptyEntries)[0] != str5)
+                                            if (Path.GetFileName(item).Split(new string[] { "bak_bak" }, StringSplitOptions.RemoveEmptyEntries)[0] != str5)
                                             {
                                                 list2.RemoveAt(i);
                                             }
@@ -156,8 +156,8 @@ namespace InterfaceShared
                                             list2.RemoveAt(i);
                                         }
                                     }
-                                    // Ordering is by last access time, oldest first, so removing
-                                    // from the front leaves the ten most recent in the list.
+                                    // Ordering is by last access time, oldest first, so deleting
+                                    // from the front keeps the ten most recent backups.
                                     list2 = 
                                         (from a in list2
                                          orderby new FileInfo(a).LastAccessTime
@@ -166,16 +166,17 @@ namespace InterfaceShared
                                     {
                                         do
                                         {
+                                            File.Delete(list2[0]);
                                             list2.RemoveAt(0);
                                         }
                                         while (list2.Count > 10);
                                     }
                                 }
                                 DateTime now = DateTime.Now;
-                                // The separators are stripped, leaving 14 digits in 12-hour form.
+                                // The separators are stripped, leaving 14 digits in 24-hour form.
                                 // For entry Sheet1 the backup name is Sheet1bak_bak followed by 14
                                 // digits and .bak, which the filter above matches.
-                                string str6 = now.ToString("yyyy/MM/dd hh:mm:ss");
+                                string str6 = now.ToString("yyyy/MM/dd HH:mm:ss");
                                 str6 = str6.Replace("/", "");
                                 str6 = str6.Replace(":", "");
                                 str6 = str6.Replace(" ", "");
@@ -198,11 +199,16 @@ namespace InterfaceShared
                             }
                         }
                     }
+                    else
+                    {
+                        message = "err_filesaved";
+                    }
                 }
                 else
                 {
                     if (this._filePath == null)
                     {
+                        message = "err_filesaved";
                         return;
                     }
                     Spread.Save(this._filePath, SaveXMLOptions.None);

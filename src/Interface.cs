@@ -641,9 +641,9 @@ namespace InterfaceShared
                 default:
                     break;
             }
-            dtpicker.MinDate = dtt.MinimumDate;
             try
             {
+                dtpicker.MinDate = dtt.MinimumDate;
                 if (dtpicker.MaxDate > dtt.MaximumDate)
                 {
                     dtpicker.MaxDate = dtt.MaximumDate;
@@ -666,9 +666,9 @@ namespace InterfaceShared
                 }
             }
 
-            msc.sfCalendar.MinDate = dtt.MinimumDate;
             try
             {
+                msc.sfCalendar.MinDate = dtt.MinimumDate;
                 if (msc.sfCalendar.MaxDate > dtt.MaximumDate)
                 {
                     msc.sfCalendar.MaxDate = dtt.MaximumDate;

@@ -393,13 +393,22 @@ namespace InterfaceShared.Tests
                 };
                 Interface.InitializeDateTime(dtp, dtt);
                 Interface.InitializeDateTime(dtp, new DateTimeCellType { MinimumDate = min, MaximumDate = new DateTime(2005, 1, 1) });
+                Interface.InitializeDateTime(dtp, new DateTimeCellType { MinimumDate = max.AddYears(1) });
                 Assert.True(dtp.MinDate == min && dtp.MaxDate == max);
                 Interface.InitializeDateTime(dtp, dtt);
                 Assert.Equal("dd.MM.yyyy", dtp.CustomFormat);
 
                 dsc.ReloadSelection(false);
                 Interface.InitializeDateTimeSelect(dsc, dtt);
+                Interface.InitializeDateTimeSelect(dsc, new DateTimeCellType { MinimumDate = max.AddYears(1) });
                 Assert.True(dsc.Format == "dd.MM.yyyy" && dsc.sfCalendar.MinDate == min && dsc.sfCalendar.MaxDate == max);
+
+                var nud = new NumericUpDownExt();
+                Assert.Equal(new[] { 0.5m, 2m }, new[] { 0.5, 0 }.Select(step =>
+                {
+                    Interface.InitializeNumericUpDownBox(nud, new NumberCellType { SpinDecimalIncrement = step, SpinIntegerIncrement = 2 });
+                    return nud.Increment;
+                }));
 
                 var formula = NewCell(3.5, new NumberCellType());
                 formula.Formula = "=1+2.5";

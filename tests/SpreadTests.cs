@@ -107,7 +107,7 @@ namespace InterfaceShared.Tests
         }
 
         [Fact]
-        public void SpreadDialogFilePathReportsUnwritablePathAndRejectsUnreadableFiles()
+        public void SpreadDialogReportsSavesThatFailOrWriteNothingAndRejectsUnreadableFiles()
         {
             string path = Path.Combine(_dir, "Sample.xml");
             File.WriteAllBytes(path, SheetBytes("old"));
@@ -116,6 +116,10 @@ namespace InterfaceShared.Tests
             using (var form = Interface.ShowSpreadDialogFilePath(path))
             {
                 form.reloadFilePath(_dir);
+                Assert.Equal(new[] { "The file could not be saved." }, Click(form, "Save"));
+                form.reloadFilePath(null);
+                Assert.Equal(new[] { "The file could not be saved." }, Click(form, "Save"));
+                form.reloadZipEntry("pw", "Sample.xml", null, null);
                 Assert.Equal(new[] { "The file could not be saved." }, Click(form, "Save"));
             }
             Assert.True(new FileInfo(log).Length > before);
