@@ -66,7 +66,7 @@ namespace InterfaceShared
                 // sheet.
                 SheetViewHelper.UnprotectSpread(Spread);
                 if (this._zipFileEntry != null) {
-                    bool flag = false;
+                    bool saved = false;
                     if (this._zipFile != null) {
                         // Only an existing archive path is rewritten. Without one, nothing is
                         // saved in archive mode.
@@ -81,12 +81,12 @@ namespace InterfaceShared
                                 file.Password = this._passCode;
                                 file.UpdateEntry(this._zipFileEntry, stream);
                                 file.Save();
-                                flag = true;
+                                saved = true;
                             }
                         }
                     }
                     // This is true only when the archive was actually rewritten above.
-                    if (flag)
+                    if (saved)
                     {
                         // The entry is extracted, trimmed and written back, so the archive ends up
                         // holding the trimmed XML.
@@ -116,8 +116,8 @@ namespace InterfaceShared
                             // The JSON sibling has the same entry name with a .json extension. It
                             // is refreshed only when it exists in the archive and the reference
                             // dictionary lists the sheet's file name.
-                            ZipEntry entry2 = ZipHelper.FileExist(Path.ChangeExtension(this._zipFileEntry, "json"), this._zipFile);
-                            if (entry2 != null)
+                            ZipEntry jsonEntry = ZipHelper.FileExist(Path.ChangeExtension(this._zipFileEntry, "json"), this._zipFile);
+                            if (jsonEntry != null)
                             {
                                 Dictionary<string, List<string>> refDic = ConverterData.GetRefDic();
                                 string fileName = Path.GetFileName(this._zipFileEntry);
@@ -127,61 +127,61 @@ namespace InterfaceShared
                                     if (TableHelper.ConvertJsonFile(newFile, refDic[fileName], folder))
                                     {
                                         string path = Path.ChangeExtension(newFile, "json");
-                                        ZipHelper.updateZipFileEntry(this._zipFile, entry2.FileName, path, this._passCode, true);
+                                        ZipHelper.updateZipFileEntry(this._zipFile, jsonEntry.FileName, path, this._passCode, true);
                                     }
                                 }
                             }
                             if (this._backupDirectory != null)
                             {
-                                string str5 = Path.GetFileNameWithoutExtension(this._zipFileEntry);
+                                string entryName = Path.GetFileNameWithoutExtension(this._zipFileEntry);
                                 if (Directory.Exists(this._backupDirectory))
                                 {
-                                    List<string> list2 = 
+                                    List<string> backupFiles = 
                                         Directory.GetFiles(this._backupDirectory, "*.bak").ToList();
                                     // The loop walks backwards so that RemoveAt does not shift
                                     // entries not yet visited. Only .bak files whose text before
                                     // "bak_bak" equals the entry name without extension are kept.
-                                    for (int i = list2.Count - 1; i >= 0; i--)
+                                    for (int i = backupFiles.Count - 1; i >= 0; i--)
                                     {
-                                        string item = list2[i];
+                                        string item = backupFiles[i];
                                         if (item.Contains("bak_bak"))
                                         {
-                                            if (Path.GetFileName(item).Split(new string[] { "bak_bak" }, StringSplitOptions.RemoveEmptyEntries)[0] != str5)
+                                            if (Path.GetFileName(item).Split(new string[] { "bak_bak" }, StringSplitOptions.RemoveEmptyEntries)[0] != entryName)
                                             {
-                                                list2.RemoveAt(i);
+                                                backupFiles.RemoveAt(i);
                                             }
                                         }
                                         else
                                         {
-                                            list2.RemoveAt(i);
+                                            backupFiles.RemoveAt(i);
                                         }
                                     }
                                     // Ordering is by last access time, oldest first, so deleting
                                     // from the front keeps the ten most recent backups.
-                                    list2 = 
-                                        (from a in list2
+                                    backupFiles = 
+                                        (from a in backupFiles
                                          orderby new FileInfo(a).LastAccessTime
                                          select a).ToList();
-                                    if (list2.Count > 10)
+                                    if (backupFiles.Count > 10)
                                     {
                                         do
                                         {
-                                            File.Delete(list2[0]);
-                                            list2.RemoveAt(0);
+                                            File.Delete(backupFiles[0]);
+                                            backupFiles.RemoveAt(0);
                                         }
-                                        while (list2.Count > 10);
+                                        while (backupFiles.Count > 10);
                                     }
                                 }
                                 DateTime now = DateTime.Now;
                                 // The separators are stripped, leaving 14 digits in 24-hour form.
                                 // For entry Sheet1 the backup name is Sheet1bak_bak followed by 14
                                 // digits and .bak, which the filter above matches.
-                                string str6 = now.ToString("yyyy/MM/dd HH:mm:ss");
-                                str6 = str6.Replace("/", "");
-                                str6 = str6.Replace(":", "");
-                                str6 = str6.Replace(" ", "");
-                                str6 = str6 + ".bak";
-                                string destFileName = Path.Combine(this._backupDirectory, (str5 + "bak_bak") + str6);
+                                string backupSuffix = now.ToString("yyyy/MM/dd HH:mm:ss");
+                                backupSuffix = backupSuffix.Replace("/", "");
+                                backupSuffix = backupSuffix.Replace(":", "");
+                                backupSuffix = backupSuffix.Replace(" ", "");
+                                backupSuffix = backupSuffix + ".bak";
+                                string destFileName = Path.Combine(this._backupDirectory, entryName + "bak_bak" + backupSuffix);
                                 // The directory is created here because the listing above runs
                                 // only when it already exists.
                                 if (!Directory.Exists(this._backupDirectory))
