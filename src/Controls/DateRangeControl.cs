@@ -20,7 +20,7 @@ namespace InterfaceShared.Controls
         /// 1 Mar gives 31 Mar; start 31 Jan gives day 30, cut to 28 Feb in a common year. A
         /// December start rolls into January of the next year.
         /// </summary>
-        private void setLimit1()
+        private void setEndLimit()
         {
             if (_limit != null)
             {
@@ -62,24 +62,24 @@ namespace InterfaceShared.Controls
         }
 
         /// <summary>
-        /// Mirror of setLimit1: raises the start to one month before the end, plus a day. End 14
+        /// Mirror of setEndLimit: raises the start to one month before the end, plus a day. End 14
         /// Apr gives 15 Mar; end 30 Apr, the last day, gives 1 Apr; end 30 Mar gives day 31, cut to
         /// 28 Feb in a common year.
         /// </summary>
-        private void setLimit2()
+        private void setStartLimit()
         {
             if (_limit != null)
             {
                 DateTime dtStart = sfDateStart.Value.Value;
                 DateTime dtEnd = sfDateEnd.Value.Value;
-                DateTime dtMax = new DateTime(sfDateStart.MinDateTime.Year, sfDateStart.MinDateTime.Month, sfDateStart.MinDateTime.Day);
+                DateTime dtMin = new DateTime(sfDateStart.MinDateTime.Year, sfDateStart.MinDateTime.Month, sfDateStart.MinDateTime.Day);
 
                 if (_limit == "Month")
                 {
                     int daysend = DateTime.DaysInMonth(dtEnd.Year, dtEnd.Month);
                     if (dtEnd.Day == daysend)
                     {
-                        dtMax = new DateTime(dtEnd.Year, dtEnd.Month, 1);
+                        dtMin = new DateTime(dtEnd.Year, dtEnd.Month, 1);
                     }
                     else
                     {
@@ -88,18 +88,18 @@ namespace InterfaceShared.Controls
                         if (dtEnd.Month == 1)
                         {
                             int daysmonth = DateTime.DaysInMonth(dtEnd.Year - 1, 12);
-                            dtMax = new DateTime(dtEnd.Year - 1, 12, Math.Min(daysmonth, days));
+                            dtMin = new DateTime(dtEnd.Year - 1, 12, Math.Min(daysmonth, days));
                         }
                         else
                         {
                             int daysmonth = DateTime.DaysInMonth(dtEnd.Year, dtEnd.Month - 1);
-                            dtMax = new DateTime(dtEnd.Year, dtEnd.Month - 1, Math.Min(daysmonth, days));
+                            dtMin = new DateTime(dtEnd.Year, dtEnd.Month - 1, Math.Min(daysmonth, days));
                         }
                     }
 
-                    if (dtMax > dtStart)
+                    if (dtMin > dtStart)
                     {
-                        sfDateStart.Value = dtMax;
+                        sfDateStart.Value = dtMin;
                     }
                 }
             }
@@ -112,8 +112,8 @@ namespace InterfaceShared.Controls
 
             // Caps the end against the current start first, then moves the start up against that
             // end.
-            setLimit1();
-            setLimit2();
+            setEndLimit();
+            setStartLimit();
         }
 
 
@@ -129,7 +129,7 @@ namespace InterfaceShared.Controls
                 sfDateEnd.Value = start;
             }
 
-            setLimit1();
+            setEndLimit();
 
             if(dateValueChanged != null)
             {
@@ -149,7 +149,7 @@ namespace InterfaceShared.Controls
                 sfDateStart.Value = end;
             }
 
-            setLimit2();
+            setStartLimit();
 
             if (dateValueChanged != null)
             {

@@ -125,8 +125,8 @@ namespace InterfaceShared.Controls
                 selected = Helper.DataHelper.GetSQLDATE(dt);
             }
 
-            CBData selected2 = new CBData(selected, selected);
-            cBoxList.Add(selected2);
+            CBData selectedData = new CBData(selected, selected);
+            cBoxList.Add(selectedData);
 
             comboBox.DataSource = cBoxList;
             comboBox.DisplayMember = "Display";
@@ -200,8 +200,8 @@ namespace InterfaceShared.Controls
                     DateTime dt = e.Value.Value;
                     string selected = dt.ToString("MM/yyyy");
 
-                    CBData selected2 = new CBData(selected, selected);
-                    cBoxList.Add(selected2);
+                    CBData selectedData = new CBData(selected, selected);
+                    cBoxList.Add(selectedData);
 
                     comboBox.DataSource = cBoxList;
                     comboBox.DisplayMember = "Display";
@@ -227,8 +227,8 @@ namespace InterfaceShared.Controls
                 DateTime dt = e.Value.Value;
                 string selected = Format =="" ? dt.ToString() : dt.ToString(Format);
 
-                CBData selected2 = new CBData(selected, selected);
-                cBoxList.Add(selected2);
+                CBData selectedData = new CBData(selected, selected);
+                cBoxList.Add(selectedData);
 
                 comboBox.DataSource = cBoxList;
                 comboBox.DisplayMember = "Display";
