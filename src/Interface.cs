@@ -55,13 +55,13 @@ namespace InterfaceShared
         /// <returns></returns>
         public static int DropDownWidth(ComboBox myCombo)
         {
-            int maxWidth = 0, temp = 0;
+            int maxWidth = 0, itemWidth = 0;
             foreach (var obj in myCombo.Items)
             {
-                temp = TextRenderer.MeasureText(myCombo.GetItemText(obj), myCombo.Font).Width;
-                if (temp > maxWidth)
+                itemWidth = TextRenderer.MeasureText(myCombo.GetItemText(obj), myCombo.Font).Width;
+                if (itemWidth > maxWidth)
                 {
-                    maxWidth = temp;
+                    maxWidth = itemWidth;
                 }
             }
             return maxWidth + SystemInformation.VerticalScrollBarWidth;
@@ -69,13 +69,13 @@ namespace InterfaceShared
 
         public static int DropDownWidth(ComboBoxAdv myCombo)
         {
-            int maxWidth = 0, temp = 0;
+            int maxWidth = 0, itemWidth = 0;
             foreach (var obj in myCombo.Items)
             {
-                temp = TextRenderer.MeasureText(myCombo.GetItemText(obj), myCombo.Font).Width;
-                if (temp > maxWidth)
+                itemWidth = TextRenderer.MeasureText(myCombo.GetItemText(obj), myCombo.Font).Width;
+                if (itemWidth > maxWidth)
                 {
-                    maxWidth = temp;
+                    maxWidth = itemWidth;
                 }
             }
             return maxWidth + SystemInformation.VerticalScrollBarWidth;
@@ -459,7 +459,7 @@ namespace InterfaceShared
                             // the DataSource's default selection stays.
                             if (cell.Value != null)
                             {
-                                int idx = cbCellType.ItemData.ToArray().ToList().IndexOf(cell.Value.ToString());
+                                int idx = cbCellType.ItemData.ToList().IndexOf(cell.Value.ToString());
                                 if (idx != -1)
                                     cb.SelectedIndex = idx;
                             }
@@ -701,8 +701,8 @@ namespace InterfaceShared
         }
         public static void InitializeDoubleTextBox(DoubleTextBox dtb, NumberCellType nct)
         {
-            dtb.MinValue = (double)nct.MinimumValue;
-            dtb.MaxValue = (double)nct.MaximumValue;
+            dtb.MinValue = nct.MinimumValue;
+            dtb.MaxValue = nct.MaximumValue;
             dtb.NumberDecimalDigits = nct.DecimalPlaces;
             if (nct.DecimalSeparator != null)
                 dtb.NumberDecimalSeparator = nct.DecimalSeparator;
@@ -887,10 +887,10 @@ namespace InterfaceShared
         public static List<Tuple<string, string>> getFuncValue(string stAction)
         {
             List<Tuple<string, string>> funcValueTupleList = new List<Tuple<string, string>>();
-            string seperator = "//";
+            string separator = "//";
             // RemoveEmptyEntries already drops empty segments. A segment made only of spaces still
             // passes through and becomes a function named "" with a null argument.
-            var funcList = stAction.Split(new string[] { seperator }, StringSplitOptions.RemoveEmptyEntries).ToList();
+            var funcList = stAction.Split(new string[] { separator }, StringSplitOptions.RemoveEmptyEntries).ToList();
             foreach (var func in funcList)
             {
                 if (func == "")
@@ -1014,7 +1014,7 @@ namespace InterfaceShared
                         // SheetViewHelper. FILL always unlocks and enables, even when the cell
                         // type is neither of these.
                         case "FILL":
-                            if (cellValue.CellType is ComboBoxCellType cct)
+                            if (cellValue.CellType is ComboBoxCellType)
                             {
                                 var dataList = SheetViewHelper.getDataList(stValue, out int selectedIdx);
                                 var cbCell = cellValue.CellType as ComboBoxCellType;
@@ -1190,7 +1190,7 @@ namespace InterfaceShared
                                 if (cell != null)
                                 {
                                     if (cell.CellType is DateTimeCellType)
-                                        cell.Value = (DateTime)value;
+                                        cell.Value = dt;
                                     else
                                         cell.Value = stValue;
                                 }
@@ -1214,7 +1214,7 @@ namespace InterfaceShared
                                 if (cell != null)
                                 {
                                     if (cell.CellType is DateTimeCellType)
-                                        cell.Value = (DateTime)value;
+                                        cell.Value = dt;
                                     else
                                         cell.Value = stValue;
                                 }
@@ -1534,8 +1534,8 @@ namespace InterfaceShared
 
                 Dictionary<string, object> dicActValue = new Dictionary<string, object>();
                 ExtractValue(ctr, ref dicActValue);
-                var idxKeyList = dicActValue.Keys.ToList();
-                foreach (var key in idxKeyList)
+                var keyList = dicActValue.Keys.ToList();
+                foreach (var key in keyList)
                     if (stList.Contains(key))
                         dicObj.Add(key, dicActValue[key]);
                 return dicObj;
@@ -1642,12 +1642,12 @@ namespace InterfaceShared
             // the row and Y the column.
             for (int r = startPos.X + 1; r < endPos.X; r++)
             {
-                var valueValue = sv.Cells[r, dicHeaderTag["Tag"].Column.Index].Value;
+                var tagValue = sv.Cells[r, dicHeaderTag["Tag"].Column.Index].Value;
                 // Rows with a null or empty tag are skipped, so blank spacer rows inside the block
                 // are allowed.
-                if (valueValue == null)
+                if (tagValue == null)
                     continue;
-                string stTag = valueValue.ToString();
+                string stTag = tagValue.ToString();
                 if (string.IsNullOrEmpty(stTag))
                     continue;
 
@@ -1695,8 +1695,7 @@ namespace InterfaceShared
                 if (stTag != "" && stTag.EndsWith("_"+ extraEnd))
                 {
                     int strLen = extraEnd.Length + 1;
-                    string stRealTag = stTag;
-                    stRealTag = stRealTag.Remove(stRealTag.Length - strLen, strLen);
+                    string stRealTag = stTag.Remove(stTag.Length - strLen, strLen);
                     if (dicTagCell.ContainsKey(stRealTag))
                     {
                         var cell = dicTagCell[stRealTag];
@@ -1755,12 +1754,12 @@ namespace InterfaceShared
                                     // "C". Unknown values are skipped.
                                     List<string> stDefaultValueList = defaultCell.Value.ToString().Split(',').ToList();
                                     
-                                    (sfCombo.CheckedItems as System.Collections.ObjectModel.ObservableCollection<object>).Clear();
+                                    sfCombo.CheckedItems.Clear();
                                     foreach (string stSelect in stDefaultValueList)
                                     {
                                         var itemCBData = dataList.Find(obj => obj.Value == stSelect);
                                         if (itemCBData != null)
-                                            (sfCombo.CheckedItems as System.Collections.ObjectModel.ObservableCollection<object>).Add(itemCBData);
+                                            sfCombo.CheckedItems.Add(itemCBData);
                                     }
                                 }
                             }
@@ -1984,8 +1983,8 @@ namespace InterfaceShared
                         if (ctr is SfComboBox)
                         {
                             var sfCb = ctr as SfComboBox;
-                            if ((sfCb.CheckedItems as System.Collections.ObjectModel.ObservableCollection<object>).Count > 0)
-                                cell.Value = ((sfCb.CheckedItems as System.Collections.ObjectModel.ObservableCollection<object>)[0] as CBData).Value;
+                            if (sfCb.CheckedItems.Count > 0)
+                                cell.Value = (sfCb.CheckedItems[0] as CBData).Value;
                         }
                         else if (ctr is ComboBox)
                         {
@@ -2030,7 +2029,7 @@ namespace InterfaceShared
                             if (!dtPicker.Checked && dtPicker.Value == dtPicker.MinDate)
                                 cell.Value = null;
                             else
-                                cell.Value = (ctr as DateTimePicker).Value;
+                                cell.Value = dtPicker.Value;
 
                         }
                         else if (ctr is Label)
@@ -2268,9 +2267,9 @@ namespace InterfaceShared
         public static List<CBData> getCheckedItems(SfComboBox cb)
         {
             List<CBData> dataList = new List<CBData>();
-            for (int i = 0; i < (cb.CheckedItems as System.Collections.ObjectModel.ObservableCollection<object>).Count; i++)
+            for (int i = 0; i < cb.CheckedItems.Count; i++)
             {
-                CBData data = ((cb.CheckedItems as System.Collections.ObjectModel.ObservableCollection<object>)[i] as CBData);
+                CBData data = cb.CheckedItems[i] as CBData;
                 dataList.Add(data);
             }
 
@@ -2285,8 +2284,7 @@ namespace InterfaceShared
         public static string GetCheckedDisplay(SfComboBox cb)
         {
             var dataList = getCheckedItems(cb);
-            var temp = dataList.Select(data => data.Display).ToList();
-            return string.Join(",", temp.ToArray());
+            return string.Join(",", dataList.Select(data => data.Display));
         }
 
         /// <summary>
@@ -2629,9 +2627,9 @@ namespace InterfaceShared
                 searchDialog.TopMost = true;
             }
            
-            var dalogResult = searchDialog.ShowDialog();
+            var dialogResult = searchDialog.ShowDialog();
             sc.txtSearch.SelectAll();
-            if (dalogResult == DialogResult.Cancel)
+            if (dialogResult == DialogResult.Cancel)
                 searchDialog = null;
         }
         #endregion
