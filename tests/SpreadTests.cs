@@ -141,7 +141,6 @@ namespace InterfaceShared.Tests
                 Assert.Equal(new[] { Saved }, Click(form, "Save"));
             }
             Assert.Throws<BadPasswordException>(() => Entry(zip, "Sample.xml", null));
-            Assert.Throws<BadPasswordException>(() => Entry(zip, "Sample.xml", "wrong"));
             string xml = Entry(zip, "Sample.xml", "pw");
             Assert.DoesNotContain("\n", xml);
             Assert.Equal("edited", Sheet(xml).Cells[1, 2].Text);
@@ -150,7 +149,8 @@ namespace InterfaceShared.Tests
             Assert.Equal("edited", (string)json["Sheet1"][1][2]);
             Assert.Matches(@"^Samplebak_bak\d{14}\.bak$", Path.GetFileName(Directory.GetFiles(backup).Single()));
             Assert.Null(Interface.ShowSpreadDialogZipEntry("Missing.xml", zip, "pw"));
-            Assert.Null(Interface.ShowSpreadDialogZipEntry("Sample.xml", zip, "wrong"));
+            // ZipCrypto lets about one wrong password in 256 past its check byte; those fail later.
+            Assert.All(Enumerable.Range(0, 2000), i => Assert.Null(Interface.ShowSpreadDialogZipEntry("Sample.xml", zip, "wrong" + i)));
         }
 
         [Fact]

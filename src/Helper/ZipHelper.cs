@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using Ionic.Zip;
+using Ionic.Zlib;
 
 namespace Helper
 {
@@ -26,8 +28,10 @@ namespace Helper
             {
                 zip[entryName].ExtractWithPassword(ms, password);
             }
-            catch (BadPasswordException)
+            catch (Exception e) when (e is ZipException || e is ZlibException)
             {
+                // ZipCrypto checks one byte of the password, so one wrong password in 256 gets
+                // past it and fails later, while inflating or on the CRC.
                 return null;
             }
             ms.Position = 0;
