@@ -903,11 +903,11 @@ namespace InterfaceShared
                     // The untrimmed prefix length is used so that characters before "(" are
                     // removed exactly, including leading spaces. Example: " FILL (x)" removes "
                     // FILL (" and leaves "x)".
-                    var stTemp = func.Split('(')[0];
+                    var stPrefix = func.Split('(')[0];
                     // If "(" is the first character, the prefix is empty and stValue stays null.
                     // The Trim call that follows then throws NullReferenceException.
-                    if (stTemp.Length > 0)
-                        stValue = func.Remove(0, stTemp.Length + 1);
+                    if (stPrefix.Length > 0)
+                        stValue = func.Remove(0, stPrefix.Length + 1);
                     stValue = stValue.Trim();
                     // Last() throws on an empty argument. For example "LOCK()" reaches here with
                     // stValue equal to "".
