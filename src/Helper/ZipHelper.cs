@@ -31,7 +31,8 @@ namespace Helper
             catch (Exception e) when (e is ZipException || e is ZlibException)
             {
                 // ZipCrypto checks one byte of the password, so one wrong password in 256 gets
-                // past it and fails later, while inflating or on the CRC.
+                // past it and fails later, while inflating or checking the data (ZlibException,
+                // BadReadException or BadCrcException).
                 return null;
             }
             ms.Position = 0;
